@@ -6,6 +6,7 @@ using SystemClass;
 using System.Data;
 using BrironexDataControls;
 using GeneralClass;
+using PaytmQrDisplay;
 
 namespace Paytm
 {

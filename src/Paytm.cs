@@ -435,11 +435,34 @@ namespace Paytm
         public ResHead head { get; set; }
         public QRResBody body { get; set; }
     }
+    public class ResHead
+    {
+        public string responseTimestamp { get; set; }
+        public string version { get; set; }
+    }
+    public class ResultInfo
+    {
+        public string resultStatus { get; set; }
+        public string resultCode { get; set; }
+        public string resultMsg { get; set; }
+    }
+    public class QRResBody
+    {
+        public string qrCodeId { get; set; }
+        public ResultInfo resultinfo { get; set; }
+    }
 
     public class StatusResponse
     {
         public ResHead head { get; set; }
         public StatusResBody body { get; set; }
+    }
+    public class StatusResBody
+    {
+        public ResultInfo resultinfo { get; set; }
+        public string orderId { get; set; }
+        public string txnId { get; set; }
+        public string txnAmount { get; set; }
     }
     #endregion
     #endregion
@@ -454,6 +477,15 @@ namespace Paytm
     {
         public ResHead head { get; set; }
         public RefundResBody body { get; set; }
+    }
+    public class RefundResBody
+    {
+        public ResultInfo resultInfo { get; set; }
+        public string orderId { get; set; }
+        public string refId { get; set; }
+        public string refundId { get; set; }
+        public string txnId { get; set; }
+        public string refundAmount { get; set; }
     }
     public class RefundStatusRequest
     {
@@ -687,7 +719,7 @@ namespace Paytm
         public string txnType { get; set; }
         public string txnId { get; set; }
         public string refId { get; set; }
-        public decimal refundAmount { get; set; }
+        public string refundAmount { get; set; }
     }
     #endregion
 
@@ -702,6 +734,12 @@ namespace Paytm
         public string responseTimestamp { get; set; }
         public string signature { get; set; }
         public string version { get; set; }
+    }
+    /// <summary>
+    /// The EDC refund is answered by the same refund/apply reply as any other refund.
+    /// </summary>
+    public class EDCRefundResBody : RefundResBody
+    {
     }
     #endregion
     #endregion
