@@ -77,7 +77,7 @@ namespace Paytm
                 json.body.resultInfo.resultCode = "BRIRONEX";
                 json.body.resultInfo.resultMsg = ex.Message;
 
-                GlobalError.ErrorHandling(100, ex, true, ex.Message, "GenerateSMS_SendSMS");
+                GlobalError.ErrorHandling(100, ex, true, ex.Message, "GenerateEDC_SendRequest");
             }
 
             return json;

@@ -70,6 +70,14 @@ namespace Paytm
             {
                 ChannelID = GeneralClass.AESEncryption.Decrypt(GeneralClass.BrironexConvert.ToString(foundRows[0]["SysDefValue"]));
             }
+
+            // The gateway's address may be set by a plain PaytmURL row, found as ChannelID is and
+            // ending in a slash; without it the staging address above stays.
+            foundRows = dsSysDefault.Tables[0].Select("SysDefKey = 'PaytmURL'");
+            if (foundRows.Length != 0)
+            {
+                BaseURL = GeneralClass.BrironexConvert.ToString(foundRows[0]["SysDefValue"]);
+            }
         }
 
         #region Check Transaction Status
@@ -162,6 +170,13 @@ namespace Paytm
             }
             catch (Exception ex)
             {
+                if (objStatusRes == null)
+                {
+                    objStatusRes = new StatusResponse();
+                    objStatusRes.body = new StatusResBody();
+                    objStatusRes.body.resultinfo = new ResultInfo();
+                }
+
                 // On failure, the result code is overwritten with a marker value and the message
                 // with the exception text. Callers can then tell a local error from a gateway
                 // result.
@@ -239,6 +254,13 @@ namespace Paytm
             }
             catch (Exception ex)
             {
+                if (objRes == null)
+                {
+                    objRes = new RefundResponse();
+                    objRes.body = new RefundResBody();
+                    objRes.body.resultInfo = new ResultInfo();
+                }
+
                 // A local failure is marked with the same marker code used in CheckTranStatus.
                 objRes.body.resultInfo.resultCode = "BRIRONEX";
                 objRes.body.resultInfo.resultMsg = ex.Message;
@@ -305,6 +327,13 @@ namespace Paytm
             }
             catch (Exception ex)
             {
+                if (objRes == null)
+                {
+                    objRes = new RefundStatusResponse();
+                    objRes.body = new RefundStatusResBody();
+                    objRes.body.resultInfo = new ResultInfo();
+                }
+
                 // A local failure is marked with the same marker code as the other calls, and the
                 // exception text goes into resultMsg.
                 objRes.body.resultInfo.resultCode = "BRIRONEX";
@@ -519,11 +548,7 @@ namespace Paytm
         public string userCreditInitiateTimestamp { get; set; }
         public string totalRefundAmount { get; set; }
         public string refId { get; set; }
-        /// <summary>
-        /// The property name must match the JSON key exactly for Newtonsoft to fill it. Renaming it
-        /// changes which key is read.
-        /// </summary>
-        public string txnAmoun { get; set; }
+        public string txnAmount { get; set; }
         public string refundId { get; set; }
         public string txnId { get; set; }
         public string refundAmount { get; set; }

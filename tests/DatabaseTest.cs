@@ -1,7 +1,10 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
 using MySqlConnector;
+using PaytmGateway;
 using SystemClass;
 using Xunit;
 
@@ -10,13 +13,18 @@ using Xunit;
 namespace Paytm.Tests
 {
     /// <summary>
-    /// Sets the firm the way the calling program does and lays the seed's settings anew before
-    /// each test, so a test may change them freely.
+    /// Sets the firm the way the calling program does, starts the gateway stand-in with the
+    /// seed's plain credentials, and lays the seed's settings anew before each test, so a test
+    /// may change them freely.
     /// </summary>
     public abstract class DatabaseTest
     {
+        protected const string Timestamp = "20261213120000";
+        private static readonly HttpClient Client = new HttpClient();
+
         static DatabaseTest()
         {
+            new Gateway(18090, "TESTMID00000000000001", "TestMerchantKey1", "70000001").Start();
             General.gblstrConnectionString = Environment.GetEnvironmentVariable("PAYTM_DB") ?? "Server=127.0.0.1;Database=paytm;User ID=paytm;Password=paytm";
             General.objSystemDef = new SystemDef { RegSrNo = "ab12", BranchNo = 7, UserID = 1 };
         }
@@ -24,6 +32,38 @@ namespace Paytm.Tests
         protected DatabaseTest()
         {
             Execute(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.sql")));
+        }
+
+        protected static string NewOrderID()
+        {
+            return "ORD" + Guid.NewGuid().ToString("N").Substring(0, 12);
+        }
+
+        /// <summary>
+        /// The customer pays the order at the stand-in's pay address; returns the new txnId.
+        /// </summary>
+        protected static string Pay(string OrderID)
+        {
+            return Client.GetStringAsync("http://127.0.0.1:18090/pay?orderId=" + OrderID).Result.Split(' ').Last();
+        }
+
+        /// <summary>
+        /// What the call prints, as the display and SMS stand-ins do.
+        /// </summary>
+        protected static string Printed(Action Call)
+        {
+            TextWriter console = Console.Out;
+            StringWriter printed = new StringWriter();
+            Console.SetOut(printed);
+            try
+            {
+                Call();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return printed.ToString();
         }
 
         protected static void Execute(string Sql, params object[] Values)
