@@ -64,10 +64,9 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                // json is null when the failure happened before deserialising. If it is non-null,
-                // the body and resultInfo are assumed to exist; a response with a null body would
-                // throw again from inside the catch.
-                if (json == null)
+                // json is null when the failure happened before deserialising. A reply without a
+                // body or resultInfo is replaced the same way, so the marker below can be set.
+                if (json == null || json.body == null || json.body.resultInfo == null)
                 {
                     json = new EDCRes();
                     json.body = new EDCResBody();
@@ -128,7 +127,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (json == null)
+                if (json == null || json.body == null || json.body.resultinfo == null)
                 {
                     json = new EDCStatusRes();
                     json.body = new EDCStatusResBody();
@@ -210,7 +209,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (json == null)
+                if (json == null || json.body == null || json.body.resultInfo == null)
                 {
                     json = new EDCRefundRes();
                     json.body = new EDCRefundResBody();
@@ -278,7 +277,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (json == null)
+                if (json == null || json.body == null || json.body.resultInfo == null)
                 {
                     json = new EDCRefundStatusRes();
                     json.body = new RefundStatusResBody();

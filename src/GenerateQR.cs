@@ -101,7 +101,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (json == null)
+                if (json == null || json.body == null || json.body.resultinfo == null)
                 {
                     json = new QRResponse();
                     json.body = new QRResBody();

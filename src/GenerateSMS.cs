@@ -77,7 +77,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (json == null)
+                if (json == null || json.body == null || json.body.resultInfo == null)
                 {
                     json = new SMSResponse();
                     json.body = new SMSResBody();
@@ -171,7 +171,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (json == null)
+                if (json == null || json.body == null || json.body.resultInfo == null)
                 {
                     json = new SMSResponse();
                     json.body = new SMSResBody();

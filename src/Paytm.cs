@@ -170,7 +170,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (objStatusRes == null)
+                if (objStatusRes == null || objStatusRes.body == null || objStatusRes.body.resultinfo == null)
                 {
                     objStatusRes = new StatusResponse();
                     objStatusRes.body = new StatusResBody();
@@ -254,7 +254,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (objRes == null)
+                if (objRes == null || objRes.body == null || objRes.body.resultInfo == null)
                 {
                     objRes = new RefundResponse();
                     objRes.body = new RefundResBody();
@@ -327,7 +327,7 @@ namespace Paytm
             }
             catch (Exception ex)
             {
-                if (objRes == null)
+                if (objRes == null || objRes.body == null || objRes.body.resultInfo == null)
                 {
                     objRes = new RefundStatusResponse();
                     objRes.body = new RefundStatusResBody();

@@ -1,10 +1,13 @@
+using System.Net;
+using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace Paytm.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: pending orders, refund limits, EDC look-ups, signatures and an
-    /// unreachable gateway.
+    /// The rules the jobs rest on: pending orders, refund limits, EDC look-ups, signatures, an
+    /// unreachable gateway and a reply without resultInfo.
     /// </summary>
     public class RuleTests : DatabaseTest
     {
@@ -62,6 +65,34 @@ namespace Paytm.Tests
             Assert.Equal("BRIRONEX", qr.CheckTranStatus("ORD1", 10m, Timestamp, "PAYTMQR").body.resultinfo.resultCode);
             Assert.Equal("BRIRONEX", qr.ApplyRefund("ORD1", "T1", "REF1", 10m).body.resultInfo.resultCode);
             Assert.Equal("BRIRONEX", qr.CheckRefundStatus("ORD1", 10m, "REF1").body.resultInfo.resultCode);
+        }
+
+        [Fact]
+        public void ReplyWithoutResultInfoIsAnsweredWithBRIRONEX()
+        {
+            HttpListener gateway = new HttpListener();
+            gateway.Prefixes.Add("http://127.0.0.1:18091/");
+            gateway.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext ctx = gateway.GetContext();
+                    byte[] reply = Encoding.UTF8.GetBytes("{\"head\":{\"version\":\"v1\"},\"body\":{}}");
+                    ctx.Response.OutputStream.Write(reply, 0, reply.Length);
+                    ctx.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            Execute("UPDATE SysDefault SET SysDefValue = @p0 WHERE SysDefKey = 'PaytmURL'", "http://127.0.0.1:18091/");
+            GenerateEDC edc = new GenerateEDC();
+
+            Assert.Equal("BRIRONEX", edc.SendRequest("ORD1", 10m, Timestamp).body.resultInfo.resultCode);
+            Assert.Equal("BRIRONEX", edc.RequestStatus("ORD1", 10m, Timestamp, "PAYTMEDC").body.resultinfo.resultCode);
+            Assert.Equal("BRIRONEX", edc.Refund("ORD1", "T1", "REF1", 10m).body.resultInfo.resultCode);
+            Assert.Equal("BRIRONEX", edc.RefundStatus("ORD1", 10m, "REF1").body.resultInfo.resultCode);
+            Assert.Equal("BRIRONEX", edc.CheckTranStatus("ORD1", 10m, Timestamp, "PAYTMQR").body.resultinfo.resultCode);
+            Assert.Equal("BRIRONEX", edc.ApplyRefund("ORD1", "T1", "REF1", 10m).body.resultInfo.resultCode);
+            Assert.Equal("BRIRONEX", edc.CheckRefundStatus("ORD1", 10m, "REF1").body.resultInfo.resultCode);
         }
     }
 }
