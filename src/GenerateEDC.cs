@@ -109,16 +109,16 @@ namespace Paytm
                 }
 
                 var httpResp = (HttpWebResponse)httpReq.GetResponse();
-                string aa;
+                string result;
                 using (var streamReader = new StreamReader(httpResp.GetResponseStream()))
                 {
-                    aa = streamReader.ReadToEnd();
+                    result = streamReader.ReadToEnd();
 
                     StreamWriter sr2 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + aa);
+                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
                     sr2.Close();
 
-                    json = JsonConvert.DeserializeObject<EDCStatusRes>(aa);
+                    json = JsonConvert.DeserializeObject<EDCStatusRes>(result);
                 }
 
                 // The status call is stored under "EDCTxnStatus". It reads the lower-case
@@ -180,7 +180,7 @@ namespace Paytm
                 // when the data encodes as one byte per character.
                 httpReq.ContentLength = serializedData.Length;
 
-                string aa;
+                string result;
 
                 using (var streamWriter = new StreamWriter(httpReq.GetRequestStream()))
                 {
@@ -195,13 +195,13 @@ namespace Paytm
 
                 using (var streamReader = new StreamReader(httpResp.GetResponseStream()))
                 {
-                    aa = streamReader.ReadToEnd();
+                    result = streamReader.ReadToEnd();
 
                     StreamWriter sr2 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + aa);
+                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
                     sr2.Close();
 
-                    json = JsonConvert.DeserializeObject<EDCRefundRes>(aa);
+                    json = JsonConvert.DeserializeObject<EDCRefundRes>(result);
                 }
 
                 // Refunds are stored with an empty timestamp, since none is passed in.
@@ -261,16 +261,16 @@ namespace Paytm
                 }
 
                 var httpResp = (HttpWebResponse)httpReq.GetResponse();
-                string aa;
+                string result;
                 using (var streamReader = new StreamReader(httpResp.GetResponseStream()))
                 {
-                    aa = streamReader.ReadToEnd();
+                    result = streamReader.ReadToEnd();
 
                     StreamWriter sr2 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + aa);
+                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
                     sr2.Close();
 
-                    json = JsonConvert.DeserializeObject<EDCRefundStatusRes>(aa);
+                    json = JsonConvert.DeserializeObject<EDCRefundStatusRes>(result);
                 }
 
                 InsertResponse(OrderID, Amount, json, "EDCRefundStatus", "", json.body.resultInfo.resultStatus);

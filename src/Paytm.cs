@@ -108,7 +108,7 @@ namespace Paytm
                 // text.
                 var checksum = Checksum.generateSignature(JsonConvert.SerializeObject(objQRStatus.body), MerchantKey);
                 objQRStatus.head.signature = checksum;
-                var ResJSONString = JsonConvert.SerializeObject(objQRStatus);
+                var ReqJSONString = JsonConvert.SerializeObject(objQRStatus);
 
                 HttpWebRequest createRequest = (HttpWebRequest)WebRequest.Create(postURL);
                 createRequest.ContentType = contenttype;
@@ -116,19 +116,19 @@ namespace Paytm
 
                 using (var streamWriter = new StreamWriter(createRequest.GetRequestStream()))
                 {
-                    streamWriter.Write(ResJSONString);
+                    streamWriter.Write(ReqJSONString);
                     // The request is appended to a log beside the executable after it has been
                     // written to the request stream. Each entry is preceded by a blank line and
                     // the local time.
                     StreamWriter sw = new StreamWriter(SystemClass.General.gblstrExecutableDir + "\\Paytm.txt", true);
-                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + ResJSONString);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + ReqJSONString);
                     sw.Close();
                 }
 
-                HttpWebResponse responce = (HttpWebResponse)createRequest.GetResponse();
+                HttpWebResponse response = (HttpWebResponse)createRequest.GetResponse();
                 String responseString = "";
 
-                using (StreamReader reader = new StreamReader(responce.GetResponseStream()))
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {
                     responseString = reader.ReadToEnd();
                     // The raw response is logged before it is parsed, so a reply that fails to
@@ -235,10 +235,10 @@ namespace Paytm
                     sw.Close();
                 }
 
-                HttpWebResponse responce = (HttpWebResponse)createRequest.GetResponse();
+                HttpWebResponse response = (HttpWebResponse)createRequest.GetResponse();
                 String responseString = "";
 
-                using (StreamReader reader = new StreamReader(responce.GetResponseStream()))
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {
                     responseString = reader.ReadToEnd();
                     StreamWriter sw = new StreamWriter(SystemClass.General.gblstrExecutableDir + "\\PaytmResponse.txt", true);
@@ -308,10 +308,10 @@ namespace Paytm
                     sw.Close();
                 }
 
-                HttpWebResponse responce = (HttpWebResponse)createRequest.GetResponse();
+                HttpWebResponse response = (HttpWebResponse)createRequest.GetResponse();
                 String responseString = "";
 
-                using (StreamReader reader = new StreamReader(responce.GetResponseStream()))
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
                 {
                     responseString = reader.ReadToEnd();
                     StreamWriter sw = new StreamWriter(SystemClass.General.gblstrExecutableDir + "\\PaytmResponse.txt", true);
