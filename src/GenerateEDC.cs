@@ -39,9 +39,9 @@ namespace Paytm
 
                     // The request is logged only after it is written to the stream. If
                     // GetRequestStream throws, nothing is logged for that attempt.
-                    StreamWriter sr1 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr1.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
-                    sr1.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
+                    sw.Close();
                 }
 
                 var httpResp = (HttpWebResponse)httpReq.GetResponse();
@@ -50,9 +50,9 @@ namespace Paytm
                 {
                     var result = streamReader.ReadToEnd();
 
-                    StreamWriter sr2 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
-                    sr2.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
+                    sw.Close();
 
                     json = JsonConvert.DeserializeObject<EDCRes>(result);
                 }
@@ -103,9 +103,9 @@ namespace Paytm
                 {
                     streamWriter.Write(serializedData);
 
-                    StreamWriter sr1 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr1.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
-                    sr1.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
+                    sw.Close();
                 }
 
                 var httpResp = (HttpWebResponse)httpReq.GetResponse();
@@ -114,9 +114,9 @@ namespace Paytm
                 {
                     result = streamReader.ReadToEnd();
 
-                    StreamWriter sr2 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
-                    sr2.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
+                    sw.Close();
 
                     json = JsonConvert.DeserializeObject<EDCStatusRes>(result);
                 }
@@ -186,9 +186,9 @@ namespace Paytm
                 {
                     streamWriter.Write(serializedData);
 
-                    StreamWriter sr1 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr1.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
-                    sr1.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
+                    sw.Close();
                 }
 
                 var httpResp = (HttpWebResponse)httpReq.GetResponse();
@@ -197,9 +197,9 @@ namespace Paytm
                 {
                     result = streamReader.ReadToEnd();
 
-                    StreamWriter sr2 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
-                    sr2.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
+                    sw.Close();
 
                     json = JsonConvert.DeserializeObject<EDCRefundRes>(result);
                 }
@@ -255,9 +255,9 @@ namespace Paytm
                 {
                     streamWriter.Write(serializedData);
 
-                    StreamWriter sr1 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr1.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
-                    sr1.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
+                    sw.Close();
                 }
 
                 var httpResp = (HttpWebResponse)httpReq.GetResponse();
@@ -266,9 +266,9 @@ namespace Paytm
                 {
                     result = streamReader.ReadToEnd();
 
-                    StreamWriter sr2 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
-                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
-                    sr2.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmEDC.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
+                    sw.Close();
 
                     json = JsonConvert.DeserializeObject<EDCRefundStatusRes>(result);
                 }

@@ -59,9 +59,9 @@ namespace Paytm
                 {
                     streamWriter.Write(serializedData);
 
-                    StreamWriter sr1 = new StreamWriter(General.gblstrExecutableDir + @"\Paytm.txt", true);
-                    sr1.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
-                    sr1.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\Paytm.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + serializedData);
+                    sw.Close();
                 }
 
                 var httpResp = (HttpWebResponse)httpReq.GetResponse();
@@ -70,9 +70,9 @@ namespace Paytm
                 {
                     var result = streamReader.ReadToEnd();
 
-                    StreamWriter sr2 = new StreamWriter(General.gblstrExecutableDir + @"\PaytmResponse.txt", true);
-                    sr2.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
-                    sr2.Close();
+                    StreamWriter sw = new StreamWriter(General.gblstrExecutableDir + @"\PaytmResponse.txt", true);
+                    sw.WriteLine(Environment.NewLine + DateTime.Now.ToString() + Environment.NewLine + result);
+                    sw.Close();
 
                     json = JsonConvert.DeserializeObject<QRResponse>(result);
 
