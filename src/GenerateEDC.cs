@@ -301,8 +301,7 @@ namespace Paytm
         {
             EDCReq req = new EDCReq();
 
-            EDCReqHead head = new EDCReqHead();
-            req.head = head;
+            req.head = new EDCReqHead();
             req.head.requestTimeStamp = RequestTimestamp;
             req.head.channelId = ChannelID;
             req.head.checksum = "";
@@ -318,9 +317,7 @@ namespace Paytm
             // BrironexConvert.ToInt64; for example, 12.345 gives 1234.5 before that conversion.
             paramMap.Add("transactionAmount", BrironexConvert.ToInt64(Amount * 100).ToString());
 
-            EDCReqBody body = new EDCReqBody();
-
-            req.body = body;
+            req.body = new EDCReqBody();
             req.body.paytmMid = MID;
             req.body.paytmTid = TID;
             req.body.transactionDateTime = RequestTimestamp;
@@ -341,8 +338,7 @@ namespace Paytm
         {
             EDCStatusReq req = new EDCStatusReq();
 
-            EDCReqHead head = new EDCReqHead();
-            req.head = head;
+            req.head = new EDCReqHead();
             req.head.requestTimeStamp = RequestTimestamp;
             req.head.channelId = ChannelID;
             req.head.checksum = "";
@@ -354,9 +350,7 @@ namespace Paytm
             paramMap.Add("transactionDateTime", RequestTimestamp);
             paramMap.Add("merchantTransactionId", OrderID);
 
-            EDCStatusReqBody body = new EDCStatusReqBody();
-
-            req.body = body;
+            req.body = new EDCStatusReqBody();
             req.body.paytmMid = MID;
             req.body.paytmTid = TID;
             req.body.transactionDateTime = RequestTimestamp;

@@ -29,15 +29,13 @@ namespace Paytm
                 httpReq.Method = "POST";
 
                 QRRequest req = new QRRequest();
-                Head head = new Head();
-                req.head = head;
+                req.head = new Head();
                 req.head.clientId = "C11";
                 req.head.version = "v1";
                 req.head.requestTimestamp = RequestTimestamp;
                 req.head.channelId = "POS";
 
-                Body body = new Body();
-                req.body = body;
+                req.body = new Body();
                 req.body.mid = MID;
                 req.body.orderId = OrderID;
                 // The amount is sent in rupees, rounded half away from zero to 2 places; for

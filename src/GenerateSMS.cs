@@ -31,13 +31,11 @@ namespace Paytm
                 httpReq.Method = "POST";
 
                 SMSRequest req = new SMSRequest();
-                SMSHead head = new SMSHead();
-                req.head = head;
+                req.head = new SMSHead();
                 req.head.clientId = "C11";
                 req.head.version = "v1";
 
-                SMSBody body = new SMSBody();
-                req.body = body;
+                req.body = new SMSBody();
                 req.body.mid = MID;
                 req.body.merchantOrderId = OrderID;
                 // The signature below covers this body, so the body must not change after it is
@@ -109,15 +107,13 @@ namespace Paytm
                 httpReq.Method = "POST";
 
                 ResendSMSRequest req = new ResendSMSRequest();
-                Head head = new Head();
-                req.head = head;
+                req.head = new Head();
                 req.head.clientId = "C11";
                 req.head.version = "v1";
                 req.head.requestTimestamp = RequestTimestamp;
                 req.head.channelId = "POS";
 
-                ResendSMSBody body = new ResendSMSBody();
-                req.body = body;
+                req.body = new ResendSMSBody();
                 req.body.mid = MID;
                 req.body.merchantOrderId = OrderID;
 

@@ -95,11 +95,9 @@ namespace Paytm
                 // Every call appends its path to BaseURL, so BaseURL must keep its trailing slash.
                 var postURL = BaseURL + "v3/order/status";
                 QRStatus objQRStatus = new QRStatus();
-                Head objhead = new Head();
-                objQRStatus.head = objhead;
+                objQRStatus.head = new Head();
 
-                BaseBody baseBody = new BaseBody();
-                objQRStatus.body = baseBody;
+                objQRStatus.body = new BaseBody();
                 objQRStatus.body.mid = MID;
                 objQRStatus.body.orderId = OrderID;
 
