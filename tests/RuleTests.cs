@@ -6,7 +6,7 @@ using Xunit;
 namespace Paytm.Tests
 {
     /// <summary>
-    /// The rules the jobs rest on: pending orders, refund limits, EDC look-ups, signatures, an
+    /// The rules the calls rest on: pending orders, refund limits, EDC look-ups, signatures, an
     /// unreachable gateway and a reply without resultInfo.
     /// </summary>
     public class RuleTests : DatabaseTest

@@ -4,9 +4,10 @@ using Xunit;
 namespace Paytm.Tests
 {
     /// <summary>
-    /// One test a job, through the library's classes against the gateway stand-in and MariaDB.
+    /// One test for each public call, through the library's classes against the gateway stand-in
+    /// and MariaDB.
     /// </summary>
-    public class JobTests : DatabaseTest
+    public class CallTests : DatabaseTest
     {
         [Fact]
         public void CreateQRShowsTheQRAndStoresTheUnroundedAmount()
